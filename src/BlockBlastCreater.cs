@@ -30,8 +30,7 @@ public class BlockBlastCreater : MonoBehaviour
         int c = nodes.Count;
         for (int i = 0; i < c; i++)
         {
-            // Only the node at position type is built.
-            if (i == type)
+            // Every node is parsed into bMatrixs; only the node at position type is built.
             {
                 XmlNode node = nodes[i];
                 String value = node.Attributes["Value"].Value;
@@ -46,14 +45,18 @@ public class BlockBlastCreater : MonoBehaviour
                         matrix[j, y] = int.Parse(v[y]+string.Empty);
                     }
                 }
-                CreateBlock(matrix);
+                bMatrixs.Add(new BMatrix(matrix));
+                if (i == type)
+                {
+                    CreateBlock(matrix);
+                }
             }
         }
     }
 
     public void CreateBlockRandom(Block.IBlockListener blockListener)
     {
-        // Throws if bMatrixs is empty; Awake fills nothing into it.
+        // bMatrixs is filled by Build, so this throws until Build has run.
         Block block = CreateBlock(bMatrixs[UnityEngine.Random.Range(0, bMatrixs.Count)].getMatrix());
         block.setBlockListener(blockListener);
     }

@@ -31,6 +31,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
     public LeaderBoard leaderBoard;
 
     public PKButton settingButton;
+    public BInputField bInputField;
 
     public AudioSource bgMusic;
 
@@ -52,6 +53,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
         settingButton.addPKButtonListener(this);
         gameOver.addGameOverListener(this);
         leaderBoard.addLeaderBoardListener(this);
+        bInputField.addBInputFieldListener(this);
 
         scoreLabel.setText(0 + "");
         scoreLabel.Build();
@@ -382,7 +384,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
 
     #region LeaderBoard.ILeaderBoardListener
     public void LeaderBoard_Rename() {
-
+        bInputField.gameObject.SetActive(true);
     }
     #endregion
     private bool isFirst = false;
