@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -13,8 +12,6 @@ using BaPK;
 /// </summary>
 public static class Scenes
 {
-    public const float trayY = -4.6f;
-
     public static TextAsset pieces => new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "BlockBlast.xml")));
 
     public static void start(string scene)
@@ -151,7 +148,7 @@ public static class Scenes
         block.gameObject.AddComponent<BoxCollider2D>().offset =
             new Vector2((shown.Min(p => p.x) + shown.Max(p => p.x)) / 2, (shown.Min(p => p.y) + shown.Max(p => p.y)) / 2);
         block.transform.localScale = new Vector3(.5f, .5f, 1f);
-        block.transform.position = new Vector3(0, trayY);
+        block.transform.position = new Vector3(0, -4.6f);
         return block.gameObject;
     }
 

@@ -17,20 +17,17 @@ public static class Engine
     public static string openedURL;
 
     /// <summary>
-    /// Puts built objects with their children into the scene, then wakes their scripts.
+    /// Puts a built object with its children into the scene, then wakes their scripts.
     /// </summary>
-    public static void add(params GameObject[] roots)
+    public static void add(GameObject root)
     {
-        foreach (GameObject root in roots)
+        foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
         {
-            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-            {
-                t.gameObject.live = true;
-                objects.Add(t.gameObject);
-            }
-            foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
-                behaviour.send("Awake");
+            t.gameObject.live = true;
+            objects.Add(t.gameObject);
         }
+        foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+            behaviour.send("Awake");
     }
 
     internal static void remove(GameObject root)
