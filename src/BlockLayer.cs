@@ -24,6 +24,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
     public LabelGui scoreLabel;
     public LabelGui bestLabel;
     private int m_score;
+    private int m_lines;
 
     public GameOver gameOver;
 
@@ -163,6 +164,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
             }
             if (full)
             {
+                m_lines++;
                 for (int j = 0; j < 10; j++)
                 {
                     cells[i, j].CanEat = true;
@@ -185,6 +187,7 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
 
             if (full)   
             {
+                m_lines++;
                 for (int i = 0; i < 10; i++)
                 {
                     cells[i, j].CanEat = true;
@@ -216,10 +219,10 @@ public class BlockLayer : MonoBehaviour, Block.IBlockListener, PKButton.IPKButto
         {
             SoundManager.PlaySound("erase");
         }
-        // The bonus grows with the square of the lines cleared, but a crossing cell is counted
-        // once. Example: two rows clear 20 cells, n = 2, bonus 40; one row plus one column clear
-        // 19 cells, n = 1, bonus 10.
-        int n = count / 10;
+        // The bonus grows with the square of the full rows and columns that CheckEat found:
+        // two rows, or one row plus one column, give n = 2, bonus 40.
+        int n = m_lines;
+        m_lines = 0;
         m_score += (10 * n * n);
         scoreLabel.setText(string.Empty + m_score);
         scoreLabel.Build();

@@ -103,7 +103,7 @@ public class GameTests
 
     [Theory]
     [InlineData(true, 20, "42")]
-    [InlineData(false, 19, "11")]
+    [InlineData(false, 19, "41")]
     public void FullLinesClear_BonusBySquareOfLines_EachCellSpinsShrinksAndGoes(bool twoRows, int cleared, string score)
     {
         BlockLayer layer = game(twoRows ? 1 : 0);
