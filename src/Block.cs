@@ -242,13 +242,13 @@ public class Block : MonoBehaviour
     public bool checkAddBlockIntoMatrix(int imatrix, int jmatrix)
     {
         int countBlock = 0;
-        Vector3 tem1p = Vector3.zero;
+        Vector3 firstLocal = Vector3.zero;
         Transform[] cells = gameObject.GetComponentsInChildren<Transform>(true);
         for (int i = 1; i < cells.Length; i++)
         {
             if (cells[i].gameObject.activeSelf)
             {
-                tem1p = cells[i].localPosition;
+                firstLocal = cells[i].localPosition;
                 break;
             }
         }
@@ -257,13 +257,11 @@ public class Block : MonoBehaviour
         {
             if (cells[i].gameObject.activeSelf)
             {
-                Vector3 local = cells[i].localPosition;
                 // Local offsets are only right at scale 1; pieces waiting in the tray are drawn at
                 // 0.5.
-                Vector3 pos = local - tem1p;
-                Vector3 position = matrixPosition + pos;
-                int i1 = Mathf.RoundToInt((B_TOP - position.y) / 0.68f);
-                int j1 = Mathf.RoundToInt((position.x - B_LEFT) / 0.68f);
+                Vector3 cellPosition = matrixPosition + (cells[i].localPosition - firstLocal);
+                int i1 = Mathf.RoundToInt((B_TOP - cellPosition.y) / 0.68f);
+                int j1 = Mathf.RoundToInt((cellPosition.x - B_LEFT) / 0.68f);
                 if (i1 >= 0 && i1 <= 9 && j1 >= 0 && j1 <= 9 && (!blockListener.Block_CheckHasCell(i1, j1)))
                 {
                     countBlock++;
