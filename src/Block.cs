@@ -18,7 +18,7 @@ public class Block : MonoBehaviour
     private float boxCenterX;
 
     private Vector3 touchDown;
-    private Transform temp = null;
+    private Transform anchorCell = null;
     public const float B_TOP = 3.7f;
     public const float B_LEFT = -3.06f;
 
@@ -36,19 +36,19 @@ public class Block : MonoBehaviour
         // is child i * cols + j + 1; the prefab must keep its 20 cells in row-major order.
         Transform[] cells = gameObject.GetComponentsInChildren<Transform>(true);
         matrix = new int[rows, cols];
-        bool isTemp = false;
+        bool hasAnchor = false;
         for (int i = 0; i < rows; i++)
         {
             for (int j = 0; j < cols; j++)
             {
                 if (cells[i * cols + j + 1].gameObject.activeSelf)
                 {
-                    // temp is the first active cell in row-major order; every drop is snapped by
-                    // aligning this cell to a board slot.
-                    if (!isTemp)
+                    // anchorCell is the first active cell in row-major order; every drop is snapped
+                    // by aligning this cell to a board slot.
+                    if (!hasAnchor)
                     {
-                        isTemp = true;
-                        temp = cells[i * cols + j + 1];
+                        hasAnchor = true;
+                        anchorCell = cells[i * cols + j + 1];
                     }
                     matrix[i, j] = 1;
                     // Count is the number of shown cells, and a placement counts as valid only
@@ -78,8 +78,8 @@ public class Block : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows or hides each child cell from the matrix. temp ends up as the last active cell here,
-    /// unlike Start, which picks the first.
+    /// Shows or hides each child cell from the matrix. anchorCell ends up as the last active cell
+    /// here, unlike Start, which picks the first.
     /// </summary>
     public void Init(int[,] matrix)
     {
@@ -91,7 +91,7 @@ public class Block : MonoBehaviour
             {
                 if (matrix[i, j] == 1)
                 {
-                    temp = cells[i * cols + j + 1];
+                    anchorCell = cells[i * cols + j + 1];
                     cells[i * cols + j + 1].gameObject.SetActive(true);
                 }
                 else
@@ -134,8 +134,8 @@ public class Block : MonoBehaviour
         transform.position = new Vector3(newTouch.x - boxCenterX, newTouch.y + 1.4f, transform.position.z);
         // Board slots are 0.68 units apart from (B_LEFT, B_TOP). Example: a cell at y = 2.34 gives
         // row (3.7 - 2.34) / 0.68 = 2.
-        int i = Mathf.RoundToInt((B_TOP - temp.position.y) / 0.68f);
-        int j = Mathf.RoundToInt((temp.position.x - B_LEFT) / 0.68f);
+        int i = Mathf.RoundToInt((B_TOP - anchorCell.position.y) / 0.68f);
+        int j = Mathf.RoundToInt((anchorCell.position.x - B_LEFT) / 0.68f);
 
         if (i >= 0 && i <= 9 && j >= 0 && j <= 9)
         {
@@ -161,7 +161,7 @@ public class Block : MonoBehaviour
                 }
             }
             if(blockListener != null)
-                blockListener.Block_Move(transform.position - temp.position + MatrixToPosition(i, j), (countBlock == Count));
+                blockListener.Block_Move(transform.position - anchorCell.position + MatrixToPosition(i, j), (countBlock == Count));
         }
         else
         {
@@ -177,8 +177,8 @@ public class Block : MonoBehaviour
     /// </summary>
     void OnMouseUp()
     {
-        int i = Mathf.RoundToInt((B_TOP - temp.position.y) / 0.68f);
-        int j = Mathf.RoundToInt((temp.position.x - B_LEFT) / 0.68f);
+        int i = Mathf.RoundToInt((B_TOP - anchorCell.position.y) / 0.68f);
+        int j = Mathf.RoundToInt((anchorCell.position.x - B_LEFT) / 0.68f);
        
 
         if (i >= 0 && i <= 9 && j >= 0 && j <= 9)
@@ -209,7 +209,7 @@ public class Block : MonoBehaviour
             if (countBlock == Count)
             {
                 if(blockListener != null)
-                    blockListener.Block_Up(transform.position - temp.position + MatrixToPosition(i, j), true, points,
+                    blockListener.Block_Up(transform.position - anchorCell.position + MatrixToPosition(i, j), true, points,
                         cells[1].gameObject.GetComponent<SpriteRenderer>().sprite);
                 // Block_Removed comes after Destroy, so the listener can respawn or check for game
                 // over while this piece is going away.
