@@ -31,25 +31,23 @@ public class BlockBlastCreater : MonoBehaviour
         for (int i = 0; i < c; i++)
         {
             // Every node is parsed into bMatrixs; only the node at position type is built.
+            XmlNode node = nodes[i];
+            String value = node.Attributes["Value"].Value;
+            String[] values = value.Split(',');
+            // More than four rows, or any row shorter than five digits, throws here.
+            int[,] matrix = new int[Block.rows, Block.cols];
+            for (int j = 0; j < values.Length; j++)
             {
-                XmlNode node = nodes[i];
-                String value = node.Attributes["Value"].Value;
-                String[] values = value.Split(',');
-                // More than four rows, or any row shorter than five digits, throws here.
-                int[,] matrix = new int[4, 5];
-                for (int j = 0; j < values.Length; j++)
+                String v = values[j];
+                for (int y = 0; y < Block.cols; y++)
                 {
-                    String v = values[j];
-                    for (int y = 0; y < 5; y++)
-                    {
-                        matrix[j, y] = int.Parse(v[y]+string.Empty);
-                    }
+                    matrix[j, y] = int.Parse(v[y]+string.Empty);
                 }
-                bMatrixs.Add(new BMatrix(matrix));
-                if (i == type)
-                {
-                    CreateBlock(matrix);
-                }
+            }
+            bMatrixs.Add(new BMatrix(matrix));
+            if (i == type)
+            {
+                CreateBlock(matrix);
             }
         }
     }
